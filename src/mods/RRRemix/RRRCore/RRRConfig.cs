@@ -1,0 +1,25 @@
+using BepInEx.Configuration;
+using BepInEx.Logging;
+using ServerSync;
+
+namespace RRRCore
+{
+    public class RRRConfig<T>
+    {
+        private readonly SyncedConfigEntry<T> syncedConfigEntry;
+
+        public RRRConfig(ConfigFile config, string section, string key, T defaultValue, string description)
+        {
+            syncedConfigEntry = Plugin.ConfigSync.AddConfigEntry(config.Bind(section, key, defaultValue, description));
+        }
+
+        public string Key() => syncedConfigEntry.SourceConfig.Definition.Key;
+
+        public T GetValue() => syncedConfigEntry.Value;
+    }
+
+    public static class RRRConfig
+    {
+        public static RRRConfig<T> Bind<T>(ConfigFile config, string section, string key, T defaultValue, string description) => new RRRConfig<T>(config, section, key, defaultValue, description);
+    }
+}
