@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using BepInEx.Configuration;
 using BepInEx.Logging;
 using RRRCore.monster;
-using RRRCore.monster.accessories;
 
 namespace RRRCore
 {

@@ -2,6 +2,14 @@ using System;
 
 namespace RRRCore
 {
+    public enum RRRMonsterName
+    {
+        RRR_GDThornweaver,
+        RRR_GhostVengeful,
+        RRR_TrollTosser,
+        RRR_Grig
+    }
+
     public static class RRRMonsterNameData
     {
         public static string GetDesc(RRRMonsterName name)
