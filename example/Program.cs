@@ -52,7 +52,7 @@ public static class Program
         {
             Item("PlayerUnarmed", new HitData.DamageTypes { m_blunt = 6 }),
             Item("Greydwarf_throw", new HitData.DamageTypes { m_blunt = 10 }),
-            Item("Ghost_attack", new HitData.DamageTypes { m_slash = 10, m_spirit = 10 }),
+            Item("Ghost_attack", new HitData.DamageTypes { m_slash = 10, m_pierce = 10 }),
             Item("troll_throw", new HitData.DamageTypes { m_blunt = 70 }),
             Item("Wolf_Attack1", new HitData.DamageTypes { m_slash = 40, m_pierce = 10 })
         });
@@ -65,8 +65,8 @@ public static class Program
         playerHumanoid.m_hairItem = "Hair3";
         VisEquipment visEquipment = player.AddComponent<VisEquipment>();
         visEquipment.m_isPlayer = true;
-        visEquipment.m_skinColor = new Vector3(1, 0.8f, 0.6f);
-        visEquipment.m_hairColor = new Vector3(0.5f, 0.3f, 0.1f);
+        visEquipment.m_skinColor = new Vector3 { x = 1, y = 0.8f, z = 0.6f };
+        visEquipment.m_hairColor = new Vector3 { x = 0.5f, y = 0.3f, z = 0.1f };
 
         GameObject sfxNeckDeath = new GameObject("sfx_neck_death");
         sfxNeckDeath.AddComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { name = "SFX" };

@@ -14,13 +14,12 @@ namespace BepInEx
     [AttributeUsage(AttributeTargets.Class)]
     public class BepInPlugin : Attribute
     {
-        public readonly string GUID, Name, Version;
+        public readonly string GUID, Name;
 
         public BepInPlugin(string GUID, string Name, string Version)
         {
             this.GUID = GUID;
             this.Name = Name;
-            this.Version = Version;
         }
     }
 
@@ -154,7 +153,6 @@ namespace BepInEx.Logging
             this.sourceName = sourceName;
         }
 
-        public void LogInfo(object data) => Log("Info", data);
         public void LogWarning(object data) => Log("Warning", data);
         public void LogError(object data) => Log("Error", data);
 

@@ -114,9 +114,9 @@ public class HitData
 {
     public struct DamageTypes
     {
-        public float m_blunt, m_slash, m_pierce, m_fire, m_frost, m_poison, m_spirit;
+        public float m_blunt, m_slash, m_pierce, m_fire;
 
-        public float GetTotalDamage() => m_blunt + m_slash + m_pierce + m_fire + m_frost + m_poison + m_spirit;
+        public float GetTotalDamage() => m_blunt + m_slash + m_pierce + m_fire;
 
         public void Modify(float multiplier)
         {
@@ -124,9 +124,6 @@ public class HitData
             m_slash *= multiplier;
             m_pierce *= multiplier;
             m_fire *= multiplier;
-            m_frost *= multiplier;
-            m_poison *= multiplier;
-            m_spirit *= multiplier;
         }
     }
 }
