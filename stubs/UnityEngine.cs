@@ -10,8 +10,9 @@ namespace UnityEngine
     public class Object
     {
         public string name;
+        internal bool destroyed;
 
-        public static implicit operator bool(Object obj) => obj != null;
+        public static implicit operator bool(Object obj) => obj != null && !obj.destroyed;
 
         /// <summary>A destroyed component leaves its GameObject.</summary>
         public static void Destroy(Object obj)
@@ -25,6 +26,7 @@ namespace UnityEngine
         {
             T clone = (T)Copy(original, original as GameObject, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
             clone.name = original.name + "(Clone)";
+            if (clone is GameObject gameObject) GameObject.sceneObjects.Add(gameObject);
             return clone;
         }
 
@@ -58,12 +60,14 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
+        internal static List<GameObject> sceneObjects = new List<GameObject>();
         internal List<Component> components = new List<Component>();
         private bool active = true;
 
         public GameObject(string name = "New Game Object")
         {
             this.name = name;
+            sceneObjects.Add(this);
         }
 
         /// <summary>Adds a component and, on an active GameObject, runs its Awake as the engine does.</summary>
@@ -163,7 +167,14 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => activeScene;
 
-        public static void LoadScene(string sceneName) => activeScene = new Scene { name = sceneName };
+        /// <summary>Destroys the objects of the scene before, with their components, as a scene load does.</summary>
+        public static void LoadScene(string sceneName)
+        {
+            foreach (GameObject gameObject in GameObject.sceneObjects)
+                foreach (Object obj in gameObject.components.Prepend<Object>(gameObject)) obj.destroyed = true;
+            GameObject.sceneObjects.Clear();
+            activeScene = new Scene { name = sceneName };
+        }
     }
 }
 

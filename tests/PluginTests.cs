@@ -132,6 +132,9 @@ public class PluginTests
         Assert.Equal(40, ObjectDB.instance.GetItemPrefab("Wolf_Attack1").GetComponent<ItemDrop>().m_itemData.m_shared.m_damages.m_slash);
         Assert.Same(weapon, RRRMobItem.Get("Test", "Wolf_Attack1", 1, 5));
         Assert.Throws<NullReferenceException>(() => RRRMobItem.Get("Test", "sfx_neck_death", 1, 5));
+
+        Program.LoadWorld("main", false);
+        Assert.Contains(RRRMobItem.Get("Test", "Wolf_Attack1", 1, 100), ZNetScene.instance.m_prefabs);
     }
 
     [Fact]

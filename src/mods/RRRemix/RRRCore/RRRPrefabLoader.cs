@@ -15,14 +15,14 @@ namespace RRRCore
 
         public static GameObject CloneRepeatable(ref bool isAlreadyCreated, GameObject original, string newName, bool addToZNetScene, bool addToObjectDB)
         {
-            isAlreadyCreated = Clones.TryGetValue(newName, out GameObject clone);
+            isAlreadyCreated = Clones.TryGetValue(newName, out GameObject clone) && clone;
             return isAlreadyCreated ? clone : Clone(original, newName, addToZNetScene, addToObjectDB);
         }
 
         /// <summary>A prefab by that name among the clones and the game's, null where there is none.</summary>
         public static GameObject FindName(string name)
         {
-            if (Clones.TryGetValue(name, out GameObject clone)) return clone;
+            if (Clones.TryGetValue(name, out GameObject clone) && clone) return clone;
 
             return ZNetScene.instance.GetPrefab(name) ?? ObjectDB.instance.GetItemPrefab(name);
         }
