@@ -116,15 +116,15 @@ namespace RRRCore
             return null;
         }
 
-        private static GameObject GetRef(string newName)
+        private static GameObject GetRef(string prefabName)
         {
-            GameObject prefab = ZNetScene.instance.GetPrefab(newName);
+            GameObject prefab = ZNetScene.instance.GetPrefab(prefabName);
             if (prefab == null)
-                prefab = ObjectDB.instance.GetItemPrefab(newName);
+                prefab = ObjectDB.instance.GetItemPrefab(prefabName);
 
             if (prefab == null)
             {
-                Plugin.log.LogError("Invalid ref '" + newName + "'");
+                Plugin.log.LogError("Invalid ref '" + prefabName + "'");
                 return null;
             }
 
@@ -141,8 +141,8 @@ namespace RRRCore
                     GameObject neckDeath = RRRPrefabLoader.FindName("sfx_neck_death");
                     if (Util.IsNotNull(neckDeath))
                     {
-                        AudioSource audioSource2 = neckDeath.GetComponent<AudioSource>();
-                        audioSource.outputAudioMixerGroup = audioSource2.outputAudioMixerGroup;
+                        AudioSource neckDeathAudioSource = neckDeath.GetComponent<AudioSource>();
+                        audioSource.outputAudioMixerGroup = neckDeathAudioSource.outputAudioMixerGroup;
                     }
                     else
                         Plugin.log.LogWarning("Couldn't find stock game sound to fix Audio Mixer Group.");
