@@ -50,8 +50,8 @@ namespace RRRCore
 
             foreach (GameObject gameObject in CustomMobPrefabs)
             {
-                Humanoid humanoid;
-                if ((bool)(humanoid = gameObject.GetComponent<Humanoid>()))
+                Humanoid humanoid = gameObject.GetComponent<Humanoid>();
+                if (humanoid)
                 {
                     foreach (var effectData in humanoid.m_hitEffects.m_effectPrefabs)
                     {
@@ -67,8 +67,8 @@ namespace RRRCore
                     }
                 }
 
-                BaseAI baseAI;
-                if ((bool)(baseAI = gameObject.GetComponent<BaseAI>()))
+                BaseAI baseAI = gameObject.GetComponent<BaseAI>();
+                if (baseAI)
                 {
                     foreach (var effectData in baseAI.m_idleSound.m_effectPrefabs)
                     {
@@ -81,8 +81,8 @@ namespace RRRCore
                 }
 
 
-                MonsterAI monsterAI;
-                if ((bool)(monsterAI = gameObject.GetComponent<MonsterAI>()))
+                MonsterAI monsterAI = gameObject.GetComponent<MonsterAI>();
+                if (monsterAI)
                 {
                     foreach (var effectData in monsterAI.m_wakeupEffects.m_effectPrefabs)
                     {
@@ -118,10 +118,9 @@ namespace RRRCore
 
         private static void ProcessPlaceholders(EffectList.EffectData effectData)
         {
-            var placeholderPrefix = "_PLACEHOLDER_";
-            if ((effectData.m_prefab != null) && effectData.m_prefab.name.Contains(placeholderPrefix))
+            if ((effectData.m_prefab != null) && effectData.m_prefab.name.Contains(RRRMobData.PLACEHOLDER_PREFIX))
             {
-                var clonedPrefabName = effectData.m_prefab.name.Substring(placeholderPrefix.Length);
+                var clonedPrefabName = effectData.m_prefab.name.Substring(RRRMobData.PLACEHOLDER_PREFIX.Length);
                 Object.Destroy(effectData.m_prefab);
                 effectData.m_prefab = RRRPrefabLoader.FindName(clonedPrefabName);
             }
@@ -155,7 +154,7 @@ namespace RRRCore
         public static void LoadLocalConfigs()
         {
             Plugin.ConfigFile.Reload();
-            foreach (var jsonFile in Directory.GetFiles(Paths.ConfigPath, "rrr*.custom.*.json", System.IO.SearchOption.AllDirectories))
+            foreach (var jsonFile in Directory.GetFiles(Paths.ConfigPath, "rrr*.custom.*.json", SearchOption.AllDirectories))
             {
                 if (jsonFile.Contains("custom.Exported") || jsonFile.Contains("custom.Example"))
                     continue;
@@ -171,7 +170,7 @@ namespace RRRCore
         {
             TextureDict.Clear();
 
-            foreach (var pngFile in Directory.GetFiles(Paths.ConfigPath, "rrrtex.*.png", System.IO.SearchOption.AllDirectories))
+            foreach (var pngFile in Directory.GetFiles(Paths.ConfigPath, "rrrtex.*.png", SearchOption.AllDirectories))
             {
                 var texName = pngFile.Remove(pngFile.Length - ".png".Length).Substring(pngFile.IndexOf("rrrtex") + "rrrtex.".Length);
                 Texture2D tex = new Texture2D(2, 2);
@@ -220,14 +219,14 @@ namespace RRRCore
             data.sOriginalPrefabName = isNpc ? RRRNpcName.Npc : prefab.name;
             data.sNewPrefabName = newName;
             string filename = (isNpc ? "rrrnpcs" : "rrrmonsters") + ".custom." + newName + ".json";
-            System.IO.File.WriteAllText(System.IO.Path.Combine(Paths.ConfigPath, filename), JSON.ToNiceJSON(data, Util.JsonParameters));
+            File.WriteAllText(Path.Combine(Paths.ConfigPath, filename), JSON.ToNiceJSON(data, Util.JsonParameters));
         }
 
         private static void LogDeserializationError(string mobJson, string exceptionMessage)
         {
             Plugin.log.LogError("--------------------------------------------------------------");
             Plugin.log.LogError("Invalid custom prefab JSON. First 2 lines of broken file:");
-            using (var reader = new System.IO.StringReader(mobJson))
+            using (var reader = new StringReader(mobJson))
             {
                 reader.ReadLine(); // skip first
                 Plugin.log.LogError(reader.ReadLine());
@@ -235,7 +234,7 @@ namespace RRRCore
             }
             Plugin.log.LogError("--------------------------------------------------------------");
             Plugin.log.LogError("If given, number points to exact character index of error:");
-            using (var reader = new System.IO.StringReader(exceptionMessage))
+            using (var reader = new StringReader(exceptionMessage))
             {
                 Plugin.log.LogError("    " + reader.ReadLine());
             }

@@ -18,7 +18,7 @@ namespace RRRCore
 
             ItemDrop itemDrop = ret.GetComponent<ItemDrop>();
 
-            if (itemDrop == (UnityEngine.Object)null)
+            if (itemDrop == null)
             {
                 throw new System.NullReferenceException("No ItemDrop component in prefab: " + weaponName);
             }

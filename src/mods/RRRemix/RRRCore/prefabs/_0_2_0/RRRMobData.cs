@@ -7,7 +7,7 @@ namespace RRRCore.prefabs._0_2_0
     /// <summary>The JSON form (version 0.2.0) of one custom mob: the prefab it clones, its attacks and the prefab names in its effect lists.</summary>
     public class RRRMobData
     {
-        private const string PLACEHOLDER_PREFIX = "_PLACEHOLDER_";
+        internal const string PLACEHOLDER_PREFIX = "_PLACEHOLDER_";
 
         public string sOriginalPrefabName;
         public string sNewPrefabName;
